@@ -800,7 +800,7 @@ public class LevelController : MonoBehaviour {
 	public void sendScore(int localscore){
 		// The score is sent only for an authenticated user; the result is only logged.
 		if (Social.localUser.authenticated) {
-			Social.ReportScore (localscore, "LEADERBOARD_ID_PLACEHOLDER", (bool success) => {
+			Social.ReportScore (localscore, LeaderBoardManager.leaderboard_magnetic_brain, (bool success) => {
 				// handle success or failure
 				if(success){
 					Debug.Log("Update Score Success");
