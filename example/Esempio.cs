@@ -103,9 +103,7 @@ public static class Esempio {
 			}
 			switch ((parole [0], n.Length)) {
 			case ("wait", 1):
-				for (int i = 0; i < Math.Round (n [0] / frame); i++) {
-					Host.Frame (frame);
-				}
+				aspetta (n [0]);
 				break;
 			case ("axis", 2):
 				Input.SetAxis ("Horizontal", n [0]);
@@ -131,6 +129,13 @@ public static class Esempio {
 				continue;
 			}
 			mostra (lc);
+		}
+	}
+
+	/// <summary>Runs the given seconds of game time, a frame each 0.1 s.</summary>
+	public static void aspetta(float secondi) {
+		for (int i = 0; i < Math.Round (secondi / frame); i++) {
+			Host.Frame (frame);
 		}
 	}
 
