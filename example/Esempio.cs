@@ -110,13 +110,10 @@ public static class Esempio {
 				Input.SetAxis ("Vertical", n [1]);
 				break;
 			case ("touch", 2):
-				Application.platform = RuntimePlatform.Android;
-				Input.touches = new[] { new Touch { phase = TouchPhase.Moved, deltaPosition = new Vector2 (n [0], n [1]) } };
-				Host.Frame (frame);
+				tocca (n [0], n [1]);
 				break;
 			case ("escape", 0):
-				Input.PressKey (KeyCode.Escape);
-				Host.Frame (frame);
+				escape ();
 				break;
 			case ("score", 1) when n [0] == (int)n [0]:
 				lc.addScore ((int)n [0]);
@@ -137,6 +134,19 @@ public static class Esempio {
 		for (int i = 0; i < Math.Round (secondi / frame); i++) {
 			Host.Frame (frame);
 		}
+	}
+
+	/// <summary>From now on the game is on Android; one frame with a touch moved by (dx, dy).</summary>
+	public static void tocca(float dx, float dy) {
+		Application.platform = RuntimePlatform.Android;
+		Input.touches = new[] { new Touch { phase = TouchPhase.Moved, deltaPosition = new Vector2 (dx, dy) } };
+		Host.Frame (frame);
+	}
+
+	/// <summary>One frame with Escape pressed.</summary>
+	public static void escape() {
+		Input.PressKey (KeyCode.Escape);
+		Host.Frame (frame);
 	}
 
 	/// <summary>Prints what the player sees, and the saved progress.</summary>

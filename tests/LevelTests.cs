@@ -46,16 +46,6 @@ public class LevelTests {
 
 	private static string scena => SceneManager.GetActiveScene ().name;
 
-	private static void escape() {
-		Input.PressKey (KeyCode.Escape);
-		Host.Frame (0.1f);
-	}
-
-	private static void tocca(float dx, float dy) {
-		Input.touches = new[] { new Touch { phase = TouchPhase.Moved, deltaPosition = new Vector2 (dx, dy) } };
-		Host.Frame (0.1f);
-	}
-
 	private int volte(string riga) => log.ToString ().Split ('\n').Count (l => l.Trim () == riga);
 
 	private static int punteggi() => Social.scores.Values.Sum (l => l.Count);
@@ -120,16 +110,15 @@ public class LevelTests {
 	[Fact]
 	public void TouchDragsTurnTheFigureAndTheRingsOnAndroid() {
 		Transform figura = gioca (3).players [0].transform;
-		Application.platform = RuntimePlatform.Android;
 		Input.SetAxis ("Horizontal", 1f);
-		tocca (-10f, 5f);
+		Esempio.tocca (-10f, 5f);
 		Quaternion girata = figura.rotation;
 		Assert.True (figura.forward.x > 0f && figura.forward.y < 0f);
 		Esempio.aspetta (1f);
 		Assert.Equal (girata, figura.rotation);
 		Assert.True (anello<Circle> ().rotation.y < 0f);
 		Assert.True (anello<CircleSecondary> ().rotation.x < 0f);
-		tocca (10f, -5f);
+		Esempio.tocca (10f, -5f);
 		Esempio.aspetta (2f);
 		Assert.True (anello<Circle> ().rotation.y > 0f);
 		Assert.True (anello<CircleSecondary> ().rotation.x > 0f);
@@ -138,7 +127,7 @@ public class LevelTests {
 	[Fact]
 	public void EscapeLoadsTheMenu() {
 		gioca (3);
-		escape ();
+		Esempio.escape ();
 		Assert.Equal ("menu", scena);
 	}
 
@@ -263,17 +252,17 @@ public class LevelTests {
 	public void EscapeIsIgnoredWhileAnAdIsPending() {
 		gioca (3).addScore (15);
 		Esempio.aspetta (3.5f);
-		escape ();
+		Esempio.escape ();
 		Assert.Equal ("level", scena);
 		Esempio.aspetta (0.5f);
-		escape ();
+		Esempio.escape ();
 		Assert.Equal ("menu", scena);
 		gioca (5).endgame ();
 		Esempio.aspetta (3.5f);
-		escape ();
+		Esempio.escape ();
 		Assert.Equal ("level", scena);
 		gioca (4).addScore (20);
-		escape ();
+		Esempio.escape ();
 		Assert.Equal ("menu", scena);
 	}
 
