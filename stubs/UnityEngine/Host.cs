@@ -54,9 +54,9 @@ namespace UnityEngine {
 			foreach (MonoBehaviour b in behaviours.Where(b => b.isActiveAndEnabled)) {
 				b.Call("Update");
 			}
-			routines.RemoveAll(r => r.owner.gameObject.destroyed);
 			foreach (Routine r in routines.Where(r => Time.time + slack >= r.resumeAt).ToArray()) {
 				routines.Remove(r);
+				// A destroyed behaviour's routine is dropped here instead of resumed.
 				if (!r.owner.gameObject.destroyed) {
 					Resume(r.owner, r.steps);
 				}
