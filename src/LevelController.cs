@@ -623,7 +623,7 @@ public class LevelController : MonoBehaviour {
 
 
 	private void shootWithCannon(GameObject sparo, Transform posizione, int velocita){
-		GameObject ball = (GameObject)Instantiate (sparo, posizione.transform.position, posizione.transform.rotation);
+		GameObject ball = Instantiate (sparo, posizione.transform.position, posizione.transform.rotation);
 		int chanceOfScaling = 0;
 		if (livellodagiocare <= 10) {
 			chanceOfScaling = 20;

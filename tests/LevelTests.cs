@@ -36,7 +36,7 @@ public class LevelTests {
 		return lc;
 	}
 
-	private static int[] figure(LevelController lc) => Enumerable.Range (0, 10).Where (i => lc.players [i].activeSelf).ToArray ();
+	private static int[] figure(LevelController lc) => Enumerable.Range (0, lc.players.Length).Where (i => lc.players [i].activeSelf).ToArray ();
 
 	private static Rigidbody[] palline() => UnityEngine.Object.FindObjectsOfType<Rigidbody> ();
 
